@@ -1,0 +1,67 @@
+using System;
+using Xamarin.Forms.Platform.Android;
+using Xamarin.Forms;
+using PageCheck.Droid;
+using Xamarin.Facebook;
+using Xamarin.Facebook.Login;
+using Xamarin.Facebook.Login.Widget;
+
+namespace PageCheck.Droid
+{
+    public class FacebookLoginButtonRendererAndroid : ViewRenderer<Button, LoginButton>
+    {
+        private static Android.App.Activity _activity;
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
+        {
+            base.OnElementChanged(e);
+
+            _activity = Context as MainActivity;
+
+            var nativeButton = new LoginButton(Context);
+
+            bool isLoggedIn = false;
+
+            var accessToken = AccessToken.CurrentAccessToken;
+            if (accessToken != null && accessToken.Permissions.Contains("manage_pages"))
+            {
+                Console.WriteLine("Alerady logged on with permission");
+
+                var but = App.PostSuccessFacebookAction;
+                if (but != null)
+                {
+                    but(accessToken.Token);
+                    isLoggedIn = true;
+                }
+            }
+
+            if (!isLoggedIn)
+            {
+                LoginManager.Instance.LogInWithPublishPermissions((Context as Android.App.Activity), new string[] { "manage_pages" });
+
+                FacebookCallback<LoginResult> loginCallback = new FacebookCallback<LoginResult>
+                {
+                    HandleSuccess = shareResult =>
+                    {
+                        var but = App.PostSuccessFacebookAction;
+                        if (but != null)
+                        {
+                            but(shareResult.AccessToken.Token);
+                        }
+                    },
+                    HandleCancel = () =>
+                    {
+                        Console.WriteLine("HelloFacebook: Canceled");
+                    },
+                    HandleError = shareError =>
+                    {
+                        Console.WriteLine("HelloFacebook: Error: {0}", shareError);
+                    }
+                };
+
+                nativeButton.RegisterCallback(MainActivity.CallbackManager, loginCallback);
+                SetNativeControl(nativeButton);
+            }
+        }
+    }
+}
