@@ -123,7 +123,7 @@ namespace PageCheck.Droid
 
         public async Task<JsonValue> FetchAccounts(string token)
         {
-            string URLAuth = "https://graph.facebook.com/me/accounts?fields=id,name,link,picture,access_token,category&access_token=" + token;
+            string URLAuth = GlobalSettings.FacebookGraphUrl + "me/accounts?fields=id,name,link,picture,access_token,category&access_token=" + token;
 
             var httpWebRequest = (HttpWebRequest)WebRequest.Create(URLAuth);
             using (var response = await httpWebRequest.GetResponseAsync())
@@ -135,7 +135,7 @@ namespace PageCheck.Droid
 
         public async Task<JsonValue> FetchAccountImageUrl(string token, string id)
         {
-            string URLAuth = "https://graph.facebook.com/" + id + "?fields=picture&access_token=" + token;
+            string URLAuth = GlobalSettings.FacebookGraphUrl + id + "?fields=picture&access_token=" + token;
 
             var httpWebRequest = (HttpWebRequest)WebRequest.Create(URLAuth);
             using (var response = await httpWebRequest.GetResponseAsync())
@@ -147,7 +147,7 @@ namespace PageCheck.Droid
 
         public async Task<JsonValue> FetchPage(string token, string pageID)
         {
-            string URLAuth = "https://graph.facebook.com/" + pageID + "?fields=is_published,verification_status,can_checkin,about,category,checkins,cover,fan_count,link,website,single_line_address,instagram_accounts,emails,has_added_app,products,hours,albums,videos,place_type&access_token=" + token;
+            string URLAuth = GlobalSettings.FacebookGraphUrl + pageID + "?fields=is_published,verification_status,can_checkin,about,category,checkins,cover,fan_count,link,website,single_line_address,instagram_accounts,emails,has_added_app,products,hours,albums,videos,place_type&access_token=" + token;
 
             var httpWebRequest = (HttpWebRequest)WebRequest.Create(URLAuth);
             using (var response = await httpWebRequest.GetResponseAsync())

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace PageCheck
+{
+    public class FacebookLoginButton : Button
+    {
+    }
+}

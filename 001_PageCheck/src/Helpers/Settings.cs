@@ -1,0 +1,7 @@
+namespace PageCheck.Helpers
+{
+    public static class Settings
+    {
+        public static bool PageInsightsUnlocked;
+    }
+}

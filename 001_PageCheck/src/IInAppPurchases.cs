@@ -1,0 +1,10 @@
+namespace PageCheck
+{
+    public interface IInAppPurchases
+    {
+        void BuyRemoveAdverts();
+        void SetupCallBack(MainAppPage m);
+        void RestoreRemoveAdverts();
+        string GetPurchasePrompt();
+    }
+}
