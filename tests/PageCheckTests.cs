@@ -77,7 +77,7 @@ public class PageCheckTests
         Assert.Null(pages.ItemsSource);
 
         await Start("token-ann", "manage_pages");
-        Assert.Null(activity.RequestCode);
+        Assert.Contains("Alerady logged on with permission", output.ToString());
 
         AccessToken.CurrentAccessToken = new AccessToken("token-ann", new[] { "public_profile" });
         Assert.Empty(await new FacebookDataDroid().getAccounts());
