@@ -40,7 +40,8 @@ namespace Stubs
                 if (path != "me/accounts" && !pages.ContainsKey(path))
                 {
                     var file = Path.Combine(folder, Path.GetFileName(path));
-                    Reply(context, File.Exists(file) ? 200 : 404, File.Exists(file) ? File.ReadAllBytes(file) : new byte[0]);
+                    if (File.Exists(file)) Reply(context, 200, File.ReadAllBytes(file));
+                    else Reply(context, 404, new byte[0]);
                 }
                 else if (user == null)
                 {
