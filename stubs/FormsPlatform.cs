@@ -61,7 +61,7 @@ namespace Xamarin.Forms.Platform.Android
         void SetElement(VisualElement element);
     }
 
-    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element { }
+    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element { public TElement NewElement { get; set; } }
 
     public class ViewRenderer<TView, TNativeView> : IVisualElementRenderer where TView : View
     {
@@ -72,7 +72,7 @@ namespace Xamarin.Forms.Platform.Android
         public void SetElement(VisualElement element)
         {
             Element = (TView)element;
-            OnElementChanged(new ElementChangedEventArgs<TView>());
+            OnElementChanged(new ElementChangedEventArgs<TView> { NewElement = Element });
         }
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TView> e) { }

@@ -98,6 +98,7 @@ public class PageCheckTests
         Click(results, "Back");
         Assert.Same(main, navigation.CurrentPage);
         Assert.Empty(main.CheckIAPRefresh);
+        Assert.Contains("✘ Timeline photos — unlock to see how to fix", Rows((await Open(2)).FindByName<ListView>("tblChecks")));
     }
 
     [Fact]

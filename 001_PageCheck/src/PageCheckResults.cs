@@ -74,6 +74,12 @@ namespace PageCheck
             Navigation.PopAsync(true);
         }
 
+        protected override bool OnBackButtonPressed()
+        {
+            mainAppPage.CheckIAPRefresh.Remove(this);
+            return base.OnBackButtonPressed();
+        }
+
         void Handle_Clicked(object sender, EventArgs e)
         {
             mainAppPage.HandleIAP();

@@ -70,7 +70,7 @@ namespace PageCheck.Droid
                 {
                     var coverData = item["cover"];
                     ret.CoverUrl = (string)coverData["source"];
-                    var bitMap = GetImageBitmapFromUrl(ret.CoverUrl);
+                    var bitMap = await Task.Run(() => GetImageBitmapFromUrl(ret.CoverUrl));
                     ret.CoverWidth = bitMap.Width;
                     ret.CoverHeight = bitMap.Height;
                 }
@@ -91,16 +91,19 @@ namespace PageCheck.Droid
 
                 ret.LikeCount = (int)item["fan_count"];
 
-                var albums = item["albums"];
-                var data1 = albums["data"];
-                for (int i = 0; i < data1.Count; i++)
+                if (item.ContainsKey("albums"))
                 {
-                    var album = data1[i];
-
-                    if ((string)album["name"] == "Timeline Photos")
+                    var albums = item["albums"];
+                    var data1 = albums["data"];
+                    for (int i = 0; i < data1.Count; i++)
                     {
-                        ret.TimeLinePhotoCount = (int)album["count"];
-                        break;
+                        var album = data1[i];
+
+                        if ((string)album["name"] == "Timeline Photos")
+                        {
+                            ret.TimeLinePhotoCount = (int)album["count"];
+                            break;
+                        }
                     }
                 }
 

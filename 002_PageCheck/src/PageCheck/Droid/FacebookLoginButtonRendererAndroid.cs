@@ -15,6 +15,7 @@ namespace PageCheck.Droid
         protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
         {
             base.OnElementChanged(e);
+            if (e.NewElement == null) return;
 
             _activity = Context as MainActivity;
 
