@@ -28,10 +28,10 @@ namespace PageCheck.Droid
             {
                 Console.WriteLine("Alerady logged on with permission");
 
-                var but = App.PostSuccessFacebookAction;
-                if (but != null)
+                var postSuccessAction = App.PostSuccessFacebookAction;
+                if (postSuccessAction != null)
                 {
-                    but(accessToken.Token);
+                    postSuccessAction(accessToken.Token);
                     isLoggedIn = true;
                 }
             }
@@ -42,21 +42,21 @@ namespace PageCheck.Droid
 
                 FacebookCallback<LoginResult> loginCallback = new FacebookCallback<LoginResult>
                 {
-                    HandleSuccess = shareResult =>
+                    HandleSuccess = loginResult =>
                     {
-                        var but = App.PostSuccessFacebookAction;
-                        if (but != null)
+                        var postSuccessAction = App.PostSuccessFacebookAction;
+                        if (postSuccessAction != null)
                         {
-                            but(shareResult.AccessToken.Token);
+                            postSuccessAction(loginResult.AccessToken.Token);
                         }
                     },
                     HandleCancel = () =>
                     {
                         Console.WriteLine("HelloFacebook: Canceled");
                     },
-                    HandleError = shareError =>
+                    HandleError = loginError =>
                     {
-                        Console.WriteLine("HelloFacebook: Error: {0}", shareError);
+                        Console.WriteLine("HelloFacebook: Error: {0}", loginError);
                     }
                 };
 
